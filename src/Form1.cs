@@ -389,11 +389,12 @@ namespace Installer
             //
 			if ((appHeader.isUninstaller)) {
 				string temp_path = Path.GetTempPath();
-				if ((temp_path.EndsWith("\\")))
+				if ((temp_path.EndsWith("\\")) || (temp_path.EndsWith("/")))
 					temp_path = temp_path.Substring(0, (temp_path.Length - 1));
-				// GetDirectoryName returns no trailing backslash, which is why the temp path was
-				// trimmed above. Without the trim, a copy already running from temp would not
-				// match and would copy and restart itself again.
+				// GetDirectoryName returns no trailing separator, which is why the temp path was
+				// trimmed above, whether it ends with "\\" or, under Mono, "/". Without the trim, a
+				// copy already running from temp would not match and would copy and restart itself
+				// again.
 				if (!(installAppPath.Equals(temp_path))) {
 					File.Copy((installAppPath + "\\" + installAppName), (temp_path + "\\" + installAppName), true);
 					System.Diagnostics.Process.Start((temp_path + "\\" + installAppName));
@@ -920,12 +921,12 @@ namespace Installer
 				return false;
 
 			try {
-				if ((Directory.Exists(folderPath + "\\" + this.CompanyName + "\\" + installProductName)))
-					packer.trashFilesInDirectory(folderPath + "\\" + this.CompanyName + "\\" + installProductName, true, true);
+				if ((Directory.Exists(folderPath + "\\" + installCompanyName + "\\" + installProductName)))
+					packer.trashFilesInDirectory(folderPath + "\\" + installCompanyName + "\\" + installProductName, true, true);
 
-				if ((Directory.Exists(folderPath + "\\" + this.CompanyName)) &&
-						(packer.countFilesInDirectory(0, folderPath + "\\" + this.CompanyName, true) == 0))
-					packer.trashFilesInDirectory(folderPath + "\\" + this.CompanyName, true, true);
+				if ((Directory.Exists(folderPath + "\\" + installCompanyName)) &&
+						(packer.countFilesInDirectory(0, folderPath + "\\" + installCompanyName, true) == 0))
+					packer.trashFilesInDirectory(folderPath + "\\" + installCompanyName, true, true);
 			}
 			catch {
 				result = false;
@@ -933,9 +934,9 @@ namespace Installer
 
 			if ((result)) {
 				try {
-					if ((Directory.Exists(folderPath + "\\" + this.CompanyName)) &&
-							(packer.countFilesInDirectory(0, folderPath + "\\" + this.CompanyName, true) == 0))
-						packer.trashFilesInDirectory(folderPath + "\\" + this.CompanyName, true, true);
+					if ((Directory.Exists(folderPath + "\\" + installCompanyName)) &&
+							(packer.countFilesInDirectory(0, folderPath + "\\" + installCompanyName, true) == 0))
+						packer.trashFilesInDirectory(folderPath + "\\" + installCompanyName, true, true);
 				}
 				catch {
 				}
