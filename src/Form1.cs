@@ -652,7 +652,7 @@ namespace Installer
 			if ((doRemove)) {
 				if ((appSolo))
 					File.Delete(programPath + "\\" + installProductName + ".lnk");
-				if ((appFolder))
+				if ((appFolder) && (Directory.Exists(programPath + "\\" + installProductName)))
 					Directory.Delete(programPath + "\\" + installProductName, true);
 				return;
 			}
@@ -770,6 +770,7 @@ namespace Installer
 			subkey = key.OpenSubKey(uninstallGuidKey, true);
 			if ((subkey == null))
 				subkey = key.CreateSubKey(uninstallGuidKey);
+			key.Close();
 			if ((subkey == null))
 				return;
 
@@ -797,6 +798,7 @@ namespace Installer
 
 			// Quoted because the path under Program Files contains spaces.
 			subkey.SetValue("UninstallString", "\"" + programPath + "\\" + installProductName + " Uninstaller.exe\"");
+			subkey.Close();
 		}
 
 		private void unregisterUninstaller()
@@ -827,6 +829,7 @@ namespace Installer
 	
 			// With throwOnMissingSubKey false, a key that is already gone is not an error.
 			key.DeleteSubKeyTree(uninstallGuidKey, false);
+			key.Close();
 		}
 
 		private bool doInstaller()
@@ -1030,6 +1033,7 @@ namespace Installer
 					}
 				}
 			catch {
+				installSucceeded = false;
 				}
 
             progress_install.Visible = false;

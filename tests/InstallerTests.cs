@@ -166,6 +166,20 @@ namespace Installer.Tests
 		}
 
 		[Fact]
+		public void InstallThatThrowsMidwayIsNotShownAsComplete()
+		{
+			// A file where the Start Menu folder goes: making that folder throws after the unpack.
+			File.WriteAllText(programsPath + "\\Xolitaire", "");
+			try {
+				using (Form1 form = Install())
+					Assert.Equal("Install may not have completed.\r\nAn unknown error occurred.", Get<Label>(form, "label_feedback").Text);
+			}
+			finally {
+				File.Delete(programsPath + "\\Xolitaire");
+			}
+		}
+
+		[Fact]
 		public void PlayStartsTheInstalledGameAndCloses()
 		{
 			Form1 form = Install();
