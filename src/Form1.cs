@@ -995,17 +995,14 @@ namespace Installer
 
 		private void button_install_Click(object sender, EventArgs e)
 		{
-			System.DateTime now;
-
             // This is needed to avoid having an inadvertant double-click to install silently
             // immediately exit the installer.
             //
 			if (installEnded) {
-				now = System.DateTime.Now;
 				// Ticks are 100 ns, so 7,000,000 ticks is 0.7 s. A click that lands sooner after
 				// completion, such as the second half of a double-click, is ignored instead of
 				// closing the form.
-				if (((now.Ticks - installEndTime) > 7000000))
+				if (((System.DateTime.Now.Ticks - installEndTime) > 7000000))
 					Close();
 				return;
 			}
@@ -1051,14 +1048,12 @@ namespace Installer
 		private void button_play_Click(object sender, EventArgs e)
 		{
 			string folderPath;
-			System.DateTime now;
 			long elapsed;
 
             // This is needed to avoid having an inadvertant double-click to install silently
             // immediately exit the installer.
             //
-			now = System.DateTime.Now;
-			elapsed = (now.Ticks - installEndTime);
+			elapsed = (System.DateTime.Now.Ticks - installEndTime);
 			// Same 0.7 s guard as the install button. installEndTime is 0 until an install ends,
 			// so before that the elapsed time is always large.
 			if ((elapsed < 7000000))
