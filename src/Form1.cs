@@ -618,15 +618,15 @@ namespace Installer
 				return false;
 
 			WshShell shell;
-			IWshShortcut lshorty;
+			IWshShortcut shortcut;
 
 			try {
 				// The COM object is created from its class id and cast to WshShell. Any COM or
 				// save failure is reported as false, not thrown.
 				shell = (WshShell)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8")));
-				lshorty = (IWshShortcut)shell.CreateShortcut(shortcutFile);
-				lshorty.TargetPath = target;
-				lshorty.Save();
+				shortcut = (IWshShortcut)shell.CreateShortcut(shortcutFile);
+				shortcut.TargetPath = target;
+				shortcut.Save();
 				}
 			catch {
 				return false;
@@ -688,7 +688,7 @@ namespace Installer
 			DirectoryInfo[] subDirectories;
 			DirectoryInfo dirInfo;
 			string prefPath, dirPrefix;
-			bool delPrefix;
+			bool delPrefPath;
 
 			try {
 				prefPath = Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
@@ -716,7 +716,7 @@ namespace Installer
 			// the two products do not delete each other's folders.
 			dirPrefix = installProductName.Replace(' ', '_') + ".";
 
-			delPrefix = true;
+			delPrefPath = true;
 
 			subDirectories = dirInfo.GetDirectories();
 			for (i = 0; (i < subDirectories.Length); i++) {
@@ -724,15 +724,15 @@ namespace Installer
 					if (!(subDirectories[i].Name.Contains(".vshost")))
 						Directory.Delete(subDirectories[i].FullName, true);
 					else
-						delPrefix = false;
+						delPrefPath = false;
 				}
 				else {
-					delPrefix = false;
+					delPrefPath = false;
 				}
 			}
 			// The company folder goes only when every subfolder matched and was deleted. Any
 			// foreign or ".vshost" folder keeps it.
-			if ((delPrefix))
+			if ((delPrefPath))
 				Directory.Delete(prefPath, true);
 		}
 
